@@ -37,7 +37,7 @@ namespace GP2TrackSelect
             try
             {
                 FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                BinaryReader binReader = new BinaryReader(fileStream);
+                BinaryReader binReader = new BinaryReader(fileStream, Encoding.GetEncoding(28591));
 
                 // read file into byte array
                 byte[] buffer = new byte[10000000];
@@ -57,7 +57,7 @@ namespace GP2TrackSelect
                 int top = System.BitConverter.ToInt16(buffer, offset1 + 4);
                 int left = System.BitConverter.ToInt16(buffer, offset1 + 8);
 
-                int checksumTest = System.BitConverter.ToInt16(buffer, offset1 + 14);
+                int checksumTest = System.BitConverter.ToUInt16(buffer, offset1 + 14);
 
                 int[] multies = new int[]
                 {
@@ -304,7 +304,7 @@ namespace GP2TrackSelect
             {
 
                 FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read); 
-                BinaryReader binReader = new BinaryReader(fileStream);
+                BinaryReader binReader = new BinaryReader(fileStream, Encoding.GetEncoding(28591));
 
 
                 // buffer first 4096 bytes
