@@ -278,8 +278,8 @@ namespace GP2TrackSelect
 
 
                 string savename = generateSHA1(String.Concat(var)) + ".png";
-                if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != @"\")
-                    savename = Application.StartupPath + @"\" + savename;
+                if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != Path.DirectorySeparatorChar.ToString())
+                    savename = Application.StartupPath + Path.DirectorySeparatorChar + savename;
                 else
                     savename = Application.StartupPath + savename;
 
@@ -628,8 +628,8 @@ namespace GP2TrackSelect
 
                 string savename = generateSHA1(String.Concat(var)) + ".png";
 
-                if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != @"\")
-                    savename = Application.StartupPath + @"\" + savename;
+                if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != Path.DirectorySeparatorChar.ToString())
+                    savename = Application.StartupPath + Path.DirectorySeparatorChar + savename;
                 else
                     savename = Application.StartupPath + savename;
 

@@ -131,7 +131,7 @@ namespace GP2TrackSelect
 			// Only files directly in the startup path are found; subfolders are not searched.
 			FileInfo[] fi = di.GetFiles("*.lng".Trim());
 			// for all occurences, get the filenames
-			foreach (FileInfo fic in fi) loadLanguage(fic.ToString());
+			foreach (FileInfo fic in fi) loadLanguage(fic.Name);
 		}
 
 		/// <summary>
@@ -139,10 +139,10 @@ namespace GP2TrackSelect
 		/// </summary>
 		private void loadLanguage(String s_LngFile)
 		{
-			// StartupPath may or may not end in a backslash (a drive root does), so one is
+			// StartupPath may or may not end in a directory separator (a drive root does), so one is
 			// appended only when missing.
 			String s_Path = Application.StartupPath;
-			if (s_Path.Substring(s_Path.Length-1, 1) != @"\") s_Path += @"\";
+			if (s_Path.Substring(s_Path.Length-1, 1) != Path.DirectorySeparatorChar.ToString()) s_Path += Path.DirectorySeparatorChar;
 			ArrayList Textlines = new ArrayList();
 			// try to read file
 			try
@@ -176,9 +176,9 @@ namespace GP2TrackSelect
 		/// </summary>
 		public void setActiveLanguageID(int n_LanguageID)
 		{
-			// An ID past the loaded languages is ignored and the current language stays active; a
-			// negative ID is not rejected.
-			if (mo_Languages.Count > n_LanguageID) mn_ActiveLanguage = n_LanguageID;
+			// A negative ID or one past the loaded languages is ignored and the current language
+			// stays active.
+			if (mo_Languages.Count > n_LanguageID && n_LanguageID >= 0) mn_ActiveLanguage = n_LanguageID;
 		}
 
 		/// <summary>
