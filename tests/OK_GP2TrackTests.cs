@@ -30,9 +30,9 @@ namespace GP2TrackSelect
 			Assert.Equal(TrackFile.mn_Length, o_Track.getLengthInMeters());
 			Bitmap o_Image = o_Track.getTrackImage();
 			Assert.Equal(new Size(600, 600), o_Image.Size);
-			Color[] oa_Pixels = Enumerable.Range(0, 600 * 600).Select(n => o_Image.GetPixel(n % 600, n / 600)).ToArray();
-			Assert.Contains(Color.Red.ToArgb(), oa_Pixels.Select(o => o.ToArgb()));
-			Assert.Contains(Color.Yellow.ToArgb(), oa_Pixels.Select(o => o.ToArgb()));
+			int[] na_Pixels = Enumerable.Range(0, 600 * 600).Select(n => o_Image.GetPixel(n % 600, n / 600).ToArgb()).ToArray();
+			Assert.Contains(Color.Red.ToArgb(), na_Pixels);
+			Assert.Contains(Color.Yellow.ToArgb(), na_Pixels);
 		}
 
 		[Fact]
