@@ -15,7 +15,11 @@ namespace GP2TrackSelect
 		// a file that fails to load is reported in a message box, which must not stop the run
 		private Timer mo_Closer = closeMessageBoxes();
 
-		public void Dispose() { mo_Closer.Dispose(); }
+		public void Dispose()
+		{
+			mo_Closer.Dispose();
+			Directory.Delete(ms_Dir, true);
+		}
 
 		[Fact]
 		public void loadFileDrawsAndSavesTheMap()
