@@ -33,10 +33,11 @@ namespace GP2TrackSelect
 
             ms_FileName = filename;
             int scale = 1;
+            FileStream fileStream = null;
 
             try
             {
-                FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 BinaryReader binReader = new BinaryReader(fileStream, Encoding.GetEncoding(28591));
 
                 // read file into byte array
@@ -141,7 +142,7 @@ namespace GP2TrackSelect
                 int[] elementTyp = new int[1000];
                 double[] elementDeg = new double[1000];
 
-                while (buffer[i1 + 1] != 0xFF && buffer[i1] != 0xFF)
+                while (buffer[i1 + 1] != 0xFF || buffer[i1] != 0xFF)
                 {
 
                     ec++;
@@ -227,7 +228,7 @@ namespace GP2TrackSelect
 
                 }
 
-                if (defaultCrv > 0)
+                if (defaultCrv >= 0)
                 {
                     line.setPoint(grandPrixX, grandPrixY, grandPrixAngle);
                     line.PenColor = Color.Yellow;
@@ -271,8 +272,13 @@ namespace GP2TrackSelect
                 line.PenColor = Color.Black;
                 line.PenWidth = 2;
                 line.drawArrow(16);
-                g.DrawString(msa_GP2Info[0] + ", " + msa_GP2Info[1] + " - " + msa_GP2Info[4] + " (" + mn_TrackLength.ToString() + "m)", new Font("Arial", 10, FontStyle.Bold), new SolidBrush(Color.FromArgb(0, 48, 0)), 20, 580);
-                g.DrawString(ms_FileName, new Font("Arial", 7, FontStyle.Regular), new SolidBrush(Color.FromArgb(128, 128, 160)), 5, 5);
+                using (Font font = new Font("Arial", 10, FontStyle.Bold))
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(0, 48, 0)))
+                    g.DrawString(msa_GP2Info[0] + ", " + msa_GP2Info[1] + " - " + msa_GP2Info[4] + " (" + mn_TrackLength.ToString() + "m)", font, brush, 20, 580);
+                using (Font font = new Font("Arial", 7, FontStyle.Regular))
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(128, 128, 160)))
+                    g.DrawString(ms_FileName, font, brush, 5, 5);
+                g.Dispose();
 
                 string[] var = new String[] { filename.ToLower(), msa_GP2Info[0], msa_GP2Info[1], msa_GP2Info[2], msa_GP2Info[3], msa_GP2Info[4], msa_GP2Info[5], msa_GP2Info[6], msa_GP2Info[7], msa_GP2Info[8], Convert.ToString(mn_CheckSum, 16) };
 
@@ -294,16 +300,22 @@ namespace GP2TrackSelect
                 System.Windows.Forms.MessageBox.Show("Error reading file \'" + filename + "\':\n\n" + exc.ToString().ToUpper());
                 return false;
             }
+            finally
+            {
+                if (fileStream != null)
+                    fileStream.Close();
+            }
         }
         }
 
         public bool preLoadFile(string filename)
         {
             ms_FileName = filename;
+            FileStream fileStream = null;
             try
             {
 
-                FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read); 
+                fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read); 
                 BinaryReader binReader = new BinaryReader(fileStream, Encoding.GetEncoding(28591));
 
 
@@ -652,6 +664,11 @@ namespace GP2TrackSelect
             catch
             {
                 return false;
+            }
+            finally
+            {
+                if (fileStream != null)
+                    fileStream.Close();
             }
 
         }

@@ -64,6 +64,7 @@ namespace GP2TrackSelect
 				// now get all possible keys
 				for (int i=0; i<msa_RegKeys.Length; i++)
 					msa_RegVals[i] = rk.GetValue(msa_RegKeys[i]).ToString();
+				rk.Close();
 				return true;
 			}
 			catch
@@ -83,11 +84,12 @@ namespace GP2TrackSelect
 				RegistryKey rk = Registry.CurrentUser;
 				// CreateSubKey opens the key if it already exists, so this is harmless on later
 				// saves.
-				rk.CreateSubKey(ms_RegDir);
+				rk.CreateSubKey(ms_RegDir).Close();
 				// Reopened with write access because the key from Registry.CurrentUser alone
 				// cannot be used for SetValue on the subkey.
 				rk = rk.OpenSubKey(ms_RegDir, true);
 				for (int i=0; i<msa_RegKeys.Length; i++) rk.SetValue(msa_RegKeys[i], msa_RegVals[i]);
+				rk.Close();
 				return true;
 			}
 			catch

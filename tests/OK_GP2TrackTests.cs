@@ -84,11 +84,17 @@ namespace GP2TrackSelect
 		}
 
 		[Fact]
-		public void loadFileOfAMissingFileFails()
+		public void loadFileOfAMissingOrBrokenFileFails()
 		{
 			OK_GP2Track o_Track = new OK_GP2Track();
 
 			Assert.False(o_Track.loadFile(Path.Combine(ms_Dir, "missing.dat")));
+
+			String s_File = Path.Combine(ms_Dir, "broken.dat");
+			File.WriteAllText(s_File, "not a track");
+			Assert.False(new OK_GP2Track().loadFile(s_File));
+			// the failed load has closed the file again
+			File.Open(s_File, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 		}
 
 		/// <summary>
