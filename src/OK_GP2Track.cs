@@ -58,9 +58,9 @@ namespace GP2TrackSelect
                 int top = System.BitConverter.ToInt16(buffer, offset1 + 4);
                 int left = System.BitConverter.ToInt16(buffer, offset1 + 8);
 
-                int checksumTest = System.BitConverter.ToUInt16(buffer, offset1 + 14);
+                int trackVersion = System.BitConverter.ToUInt16(buffer, offset1 + 14);
 
-                int[] multies = new int[]
+                int[] commandLengths = new int[]
                 {
                     1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1,
                     1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1,
@@ -80,19 +80,19 @@ namespace GP2TrackSelect
                     1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1
                 };
 
-                switch (checksumTest)
+                switch (trackVersion)
                 {
                     case 0xD80:
                     case 0xD8A:
                     case 0x1D80:
                     case 0x1D8A:
                     case 0x9D80:
-                        multies[197] = 7;
+                        commandLengths[197] = 7;
                         break;
 
 
                     default:
-                        multies[197] = 8;
+                        commandLengths[197] = 8;
                         break;
                 }
 
@@ -100,9 +100,9 @@ namespace GP2TrackSelect
                 int i1 = offset1 + 28;
                 int z;
                 int sc = (-1); // sector counter
-                int defaultCrv = (-1);
+                int pitSector = (-1);
                 int[] dists = new int[1000];
-                int[] newCrv = new int[1000];
+                int[] crvs = new int[1000];
                 double[] degs = new double[1000];
 
                 bool mark = false;
@@ -118,16 +118,16 @@ namespace GP2TrackSelect
                         z = Convert.ToInt16(buffer[i1 + 1].ToString());
                         if (z == 0x86)
                         {
-                            defaultCrv = sc;
+                            pitSector = sc;
                         }
-                        i1 = i1 + (multies[z] - 1) * 2 + 2;   // offset pointer to sector data block
+                        i1 = i1 + (commandLengths[z] - 1) * 2 + 2;   // offset pointer to sector data block
                     }
                     if (mark)
                     {
                         dists[sc] = System.BitConverter.ToInt16(buffer, i1); // read  distance
-                        newCrv[sc] = System.BitConverter.ToInt16(buffer, i1 + 2); // read curve
+                        crvs[sc] = System.BitConverter.ToInt16(buffer, i1 + 2); // read curve
                         i1 = i1 + 10;            // offset to last word of sector that has the degree of slope
-                        degs[sc] = newCrv[sc] / 182.0;
+                        degs[sc] = crvs[sc] / 182.0;
                     }
                     else
                     {
@@ -137,24 +137,24 @@ namespace GP2TrackSelect
                 }
 
                 i1 = offset3;
-                int ec = (-1);
-                int[] elementDef = new int[1000];
-                int[] elementTyp = new int[1000];
-                double[] elementDeg = new double[1000];
+                int pitSc = (-1);
+                int[] pitDists = new int[1000];
+                int[] pitCrvs = new int[1000];
+                double[] pitDegs = new double[1000];
 
                 while (buffer[i1 + 1] != 0xFF || buffer[i1] != 0xFF)
                 {
 
-                    ec++;
+                    pitSc++;
                     while (Convert.ToInt32(buffer[i1 + 1].ToString()) > 127)
                     {
                         z = Convert.ToInt32(buffer[i1 + 1].ToString());
-                        i1 = i1 + (multies[z] - 1) * 2 + 2;   // offset pointer to sector data block
+                        i1 = i1 + (commandLengths[z] - 1) * 2 + 2;   // offset pointer to sector data block
                     }
-                    elementDef[ec] = System.BitConverter.ToInt16(buffer, i1); // read  distance
-                    elementTyp[ec] = System.BitConverter.ToInt16(buffer, i1 + 2); // read curve
+                    pitDists[pitSc] = System.BitConverter.ToInt16(buffer, i1); // read  distance
+                    pitCrvs[pitSc] = System.BitConverter.ToInt16(buffer, i1 + 2); // read curve
                     i1 = i1 + 10;            // offset to last word of sector that has the degree of slope
-                    elementDeg[ec] = elementTyp[ec] / 182.0;
+                    pitDegs[pitSc] = pitCrvs[pitSc] / 182.0;
 
                 }
 
@@ -177,18 +177,18 @@ namespace GP2TrackSelect
                 line.PenWidth = 6;
                 line.PenColor = Color.Red;
 
-                double grandPrixX = 0;
-                double grandPrixY = 0;
-                double grandPrixAngle = 0;
+                double pitX = 0;
+                double pitY = 0;
+                double pitAngle = 0;
 
 
                 for (int i = 0; i <= sc; i++)
                 {
-                    if (i == defaultCrv)
+                    if (i == pitSector)
                     {
-                        grandPrixAngle = line.getAngle();
-                        grandPrixX = line.getX();
-                        grandPrixY = line.getY();
+                        pitAngle = line.getAngle();
+                        pitX = line.getX();
+                        pitY = line.getY();
                     }
                     if (degs[i] > 0)
                     {
@@ -228,41 +228,41 @@ namespace GP2TrackSelect
 
                 }
 
-                if (defaultCrv >= 0)
+                if (pitSector >= 0)
                 {
-                    line.setPoint(grandPrixX, grandPrixY, grandPrixAngle);
+                    line.setPoint(pitX, pitY, pitAngle);
                     line.PenColor = Color.Yellow;
                     line.PenWidth = 3;
-                    for (int i = 0; i <= ec; i++)
+                    for (int i = 0; i <= pitSc; i++)
                     {
 
-                        if (elementDeg[i] > 0)
+                        if (pitDegs[i] > 0)
                         {
 
-                            for (int j = 1; j <= elementDef[i] * scale; j++)
+                            for (int j = 1; j <= pitDists[i] * scale; j++)
                             {
-                                line.turnRight(elementDeg[i] / scale);
+                                line.turnRight(pitDegs[i] / scale);
                                 line.backward(1);
                                 line.forward(3);
                                 line.backward(1);
                             }
                         }
-                        if (elementDeg[i] < 0)
+                        if (pitDegs[i] < 0)
                         {
 
-                            for (int j = 1; j <= elementDef[i] * scale; j++)
+                            for (int j = 1; j <= pitDists[i] * scale; j++)
                             {
-                                line.turnRight(elementDeg[i] / scale);
+                                line.turnRight(pitDegs[i] / scale);
                                 line.backward(1);
                                 line.forward(3);
                                 line.backward(1);
                             }
 
                         }
-                        if (elementDeg[i] == 0)
+                        if (pitDegs[i] == 0)
                         {
                             line.backward(1);
-                            line.forward(elementDef[i] * scale * 1 + 2);
+                            line.forward(pitDists[i] * scale * 1 + 2);
                             line.backward(1);
                         }
 
@@ -280,10 +280,10 @@ namespace GP2TrackSelect
                     g.DrawString(ms_FileName, font, brush, 5, 5);
                 g.Dispose();
 
-                string[] var = new String[] { filename.ToLower(), msa_GP2Info[0], msa_GP2Info[1], msa_GP2Info[2], msa_GP2Info[3], msa_GP2Info[4], msa_GP2Info[5], msa_GP2Info[6], msa_GP2Info[7], msa_GP2Info[8], Convert.ToString(mn_CheckSum, 16) };
+                string[] hashParts = new String[] { filename.ToLower(), msa_GP2Info[0], msa_GP2Info[1], msa_GP2Info[2], msa_GP2Info[3], msa_GP2Info[4], msa_GP2Info[5], msa_GP2Info[6], msa_GP2Info[7], msa_GP2Info[8], Convert.ToString(mn_CheckSum, 16) };
 
 
-                string savename = generateSHA1(String.Concat(var)) + ".png";
+                string savename = generateSHA1(String.Concat(hashParts)) + ".png";
                 if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != Path.DirectorySeparatorChar.ToString())
                     savename = Application.StartupPath + Path.DirectorySeparatorChar + savename;
                 else
@@ -636,9 +636,9 @@ namespace GP2TrackSelect
                 
                 
 
-                string[] var = new String[] { filename.ToLower(), msa_GP2Info[0], msa_GP2Info[1], msa_GP2Info[2], msa_GP2Info[3], msa_GP2Info[4], msa_GP2Info[5], msa_GP2Info[6], msa_GP2Info[7], msa_GP2Info[8], Convert.ToString(mn_CheckSum, 16) };
+                string[] hashParts = new String[] { filename.ToLower(), msa_GP2Info[0], msa_GP2Info[1], msa_GP2Info[2], msa_GP2Info[3], msa_GP2Info[4], msa_GP2Info[5], msa_GP2Info[6], msa_GP2Info[7], msa_GP2Info[8], Convert.ToString(mn_CheckSum, 16) };
 
-                string savename = generateSHA1(String.Concat(var)) + ".png";
+                string savename = generateSHA1(String.Concat(hashParts)) + ".png";
 
                 if (Application.StartupPath.Substring(Application.StartupPath.Length - 1, 1) != Path.DirectorySeparatorChar.ToString())
                     savename = Application.StartupPath + Path.DirectorySeparatorChar + savename;
