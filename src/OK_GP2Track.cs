@@ -99,8 +99,8 @@ namespace GP2TrackSelect
                                 
                 int i1 = offset1 + 28;
                 int z;
-                int sc = (-1); // sector counter
-                int pitSector = (-1);
+                int sc = -1; // sector counter
+                int pitSector = -1;
                 int[] dists = new int[1000];
                 int[] crvs = new int[1000];
                 double[] degs = new double[1000];
@@ -111,11 +111,11 @@ namespace GP2TrackSelect
                 while ((buffer[i1 + 1] != 0xFF || buffer[i1] != 0xFF) && (buffer[i1 + 1] != 0x0 || buffer[i1] != 0x0) && i1 < offset2)
                 {
                     sc++;
-                    while (Convert.ToInt16(buffer[i1 + 1].ToString()) > 127)
+                    while (buffer[i1 + 1] > 127)
                     {
                         mark = true;
 
-                        z = Convert.ToInt16(buffer[i1 + 1].ToString());
+                        z = buffer[i1 + 1];
                         if (z == 0x86)
                         {
                             pitSector = sc;
@@ -137,7 +137,7 @@ namespace GP2TrackSelect
                 }
 
                 i1 = offset3;
-                int pitSc = (-1);
+                int pitSc = -1;
                 int[] pitDists = new int[1000];
                 int[] pitCrvs = new int[1000];
                 double[] pitDegs = new double[1000];
@@ -146,9 +146,9 @@ namespace GP2TrackSelect
                 {
 
                     pitSc++;
-                    while (Convert.ToInt32(buffer[i1 + 1].ToString()) > 127)
+                    while (buffer[i1 + 1] > 127)
                     {
-                        z = Convert.ToInt32(buffer[i1 + 1].ToString());
+                        z = buffer[i1 + 1];
                         i1 = i1 + (commandLengths[z] - 1) * 2 + 2;   // offset pointer to sector data block
                     }
                     pitDists[pitSc] = System.BitConverter.ToInt16(buffer, i1); // read  distance
@@ -172,7 +172,7 @@ namespace GP2TrackSelect
 
                 g.Clear(Color.White);
 
-                OK_DrawLine line = new OK_DrawLine(g, (left / 32767.0) * (mo_TrackImage.Width / 2.0) + (mo_TrackImage.Width / 2.0), (top / 32767.0) * (mo_TrackImage.Height / 2.0) + (mo_TrackImage.Height / 2.0), (long)(topRotation * 0xFFFFFFFFFFFFFFFF) / 182 + 270);
+                OK_DrawLine line = new OK_DrawLine(g, (left / 32767.0) * (mo_TrackImage.Width / 2.0) + (mo_TrackImage.Width / 2.0), (top / 32767.0) * (mo_TrackImage.Height / 2.0) + (mo_TrackImage.Height / 2.0), -topRotation / 182 + 270);
                 line.dropPen();
                 line.PenWidth = 6;
                 line.PenColor = Color.Red;
@@ -222,7 +222,7 @@ namespace GP2TrackSelect
                     if (degs[i] == 0)
                     {
                         line.backward(2);
-                        line.forward(dists[i] * scale * 1 + 4);
+                        line.forward(dists[i] * scale + 4);
                         line.backward(2);
                     }
 
@@ -262,13 +262,13 @@ namespace GP2TrackSelect
                         if (pitDegs[i] == 0)
                         {
                             line.backward(1);
-                            line.forward(pitDists[i] * scale * 1 + 2);
+                            line.forward(pitDists[i] * scale + 2);
                             line.backward(1);
                         }
 
                     }
                 }
-                line.setPoint((left / 32767.0) * (mo_TrackImage.Width / 2.0) + (mo_TrackImage.Width / 2.0), (top / 32767.0) * (mo_TrackImage.Height / 2.0) + (mo_TrackImage.Height / 2.0), (long)(topRotation * 0xFFFFFFFFFFFFFFFF) / 182 + 270);
+                line.setPoint((left / 32767.0) * (mo_TrackImage.Width / 2.0) + (mo_TrackImage.Width / 2.0), (top / 32767.0) * (mo_TrackImage.Height / 2.0) + (mo_TrackImage.Height / 2.0), -topRotation / 182 + 270);
                 line.PenColor = Color.Black;
                 line.PenWidth = 2;
                 line.drawArrow(16);
@@ -337,7 +337,7 @@ namespace GP2TrackSelect
                 string trackInfo = System.Text.Encoding.Default.GetString(buffer, 0, 4096);
 
                                         
-                string[] trackInfos = trackInfo.Split(('|'.ToString()).ToCharArray());
+                string[] trackInfos = trackInfo.Split('|');
 
                 if (trackInfos[0] == "#GP2INFO")
                 {

@@ -129,7 +129,7 @@ namespace GP2TrackSelect
 			// search in the startup-directory of the program
 			DirectoryInfo di = new DirectoryInfo(Application.StartupPath);
 			// Only files directly in the startup path are found; subfolders are not searched.
-			FileInfo[] fi = di.GetFiles("*.lng".Trim());
+			FileInfo[] fi = di.GetFiles("*.lng");
 			// for all occurences, get the filenames
 			foreach (FileInfo fic in fi) loadLanguage(fic.Name);
 		}
